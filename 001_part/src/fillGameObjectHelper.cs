@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Logs the texture pixel under a tap on a fill image.
+/// </summary>
+public class fillGameObjectHelper : MonoBehaviour, IPointerDownHandler
+{
+	public void OnPointerDown(PointerEventData eventData)
+	{
+		var rect = GetComponent<RectTransform>();
+		var texture = GetComponent<UnityEngine.UI.Image>().sprite.texture;
+		Vector2 localClick;
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, null, out localClick);
+		// Maps rect-local units to texture pixels, e.g. a 500-wide rect over a 1000-pixel texture
+		// doubles x.
+		localClick.x *= (float)texture.width / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x;
+		localClick.y *= (float)texture.height / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y;
+
+		Debug.Log(eventData.position.ToString());
+		Debug.Log(localClick.ToString());
+
+		Debug.Log(gameObject.name + " clicked.");
+		// Texture must be readable for GetPixel to work.
+		Color hitColor = texture.GetPixel((int)localClick.x, (int)localClick.y);
+		Debug.Log("HitColor: " + hitColor.ToString());
+	}
+}
