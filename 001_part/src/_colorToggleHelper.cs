@@ -9,7 +9,7 @@ public class _colorToggleHelper : MonoBehaviour
 {
 	public Image _colorImage;
 	public _drawManager drawManager;
-	public _menuManagerEditor menuManagerEditor;
+	public commonListsHelper menuManagerEditor;
 
 	void Start()
 	{

@@ -18,7 +18,7 @@ public class _drawManager : MonoBehaviour
 {
 
 	public Texture2D _currentStampTexture;
-	public _menuManagerEditor menuManagerEditor;
+	public commonListsHelper menuManagerEditor;
 	public _editorMenuManager editorMenuManager;
 
 	public bool isDialogMode = false;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 public class _drawToolToggleHelper : MonoBehaviour {
     public _drawManager drawManager;
-    public _menuManagerEditor menuManagerEditor;
+    public commonListsHelper menuManagerEditor;
     public _drawManager.Mode mode;
 
     // Use this for initialization

@@ -1,7 +1,6 @@
 using FlipWebApps.BeautifulTransitions.Scripts.Transitions;
 using UnityEngine;
 
-public delegate void OnEscKeyPressedEditor();
 
 public class _editorSceneEscapeKeyHelper : MonoBehaviour {
 

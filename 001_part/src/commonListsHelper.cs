@@ -14,6 +14,8 @@ public class commonListsHelper : MonoBehaviour
 
     [Inspect, Group("Script Arrays")] public List<Color> _colorList = new List<Color>();
 
+    [Inspect, Group("Script Arrays")] public List<Color> _colorList2 = new List<Color>();
+
     [Inspect, Group("Script Arrays")] public List<Sprite> _stampSpriteList = new List<Sprite>();
 
     [Inspect, Group("Script Arrays")] public List<List<Sprite>> _masksSpriteList = new List<List<Sprite>>();

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class galleryStampLoader : MonoBehaviour
 {
-    public _menuManager menuManager = null;
+    public commonListsHelper menuManager = null;
     public GameObject stampToClone = null;
     // Start is called before the first frame update
     void Start()

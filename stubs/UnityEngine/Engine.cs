@@ -23,6 +23,7 @@ namespace UnityEngine
         /// <summary>Builds the named scene's objects; set by the host. Returns false for an unknown scene.</summary>
         public static Func<string, bool> SceneBuilder;
 
+        public static List<GameObject> Roots => roots.ToList();
         public static IEnumerable<GameObject> HierarchyOrder() => roots.ToList().SelectMany(Subtree);
         public static IEnumerable<GameObject> Subtree(GameObject g)
         {
