@@ -98,8 +98,4 @@ public static partial class Scenes
         new GameObject("EventSystem").AddComponent<EventSystem>();
         new GameObject("LeanTouch").AddComponent<Lean.LeanTouch>();
     }
-
-    static void BuildMain() => Console.WriteLine("(main scene builder not written yet)");
-    static void BuildEditor() => Console.WriteLine("(editor scene builder not written yet)");
-    static void BuildLegacyEditor() => Console.WriteLine("(legacy editor scene builder not written yet)");
 }

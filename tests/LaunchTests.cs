@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LaunchTests
+{
+    [Theory]
+    [InlineData(1080, 1920, "9x16")]
+    [InlineData(1200, 1600, "3x4")]
+    [InlineData(1000, 1600, "10x16")]
+    public void J1_LaunchStoresShareTextsPicksScenesByAspectAndLoadsMain(int width, int height, string aspect)
+    {
+        using var play = new Play("Launch", width, height);
+        Assert.Equal("MainScene_" + aspect + "_HighRes", SceneManager.GetActiveScene().name);
+        Assert.Equal("EditorScene_" + aspect + "_HighRes", PlayerPrefs.GetString("EditorSceneName"));
+        Assert.Equal("My colouring", PlayerPrefs.GetString("shareCaptionText"));
+        Assert.NotEqual("", PlayerPrefs.GetString("shareMessageText"));
+        Assert.NotEqual("", PlayerPrefs.GetString("rateLink"));
+    }
+}
