@@ -531,11 +531,6 @@ public class DrawManager : MonoBehaviour
     public void OnFingerUp(LeanFinger finger)
     {
 
-        if (!detectDrawArea2(finger))
-        {
-            return;
-        }
-
         if (!CanDraw)
         {
             return;
@@ -548,12 +543,6 @@ public class DrawManager : MonoBehaviour
             return;
         if ((DrawMode == DrawMode.STAMP))
             return;
-
-
-        if (!detectDrawArea(finger))
-        {
-            return;
-        }
 
 
         if (currentLineRef != null)
@@ -832,8 +821,8 @@ public class DrawManager : MonoBehaviour
         }
         // yPixCount holds the horizontal span and xPixCount the vertical span. They are passed in
         // that order as the texture width and height below.
-        int yPixCount = xPixMax - xPixMin;
-        int xPixCount = yPixMax - yPixMin;
+        int yPixCount = xPixMax - xPixMin + 1;
+        int xPixCount = yPixMax - yPixMin + 1;
         Debug.Log("xPix: " + pixelsChanged_X[0] + ", " + pixelsChanged_X[pixelsChanged_X.Count - 1] + ". yPix: " + pixelsChanged_Y[0] + ", " + pixelsChanged_Y[pixelsChanged_Y.Count - 1]);
 
         Texture2D tex = new Texture2D(yPixCount, xPixCount, TextureFormat.Alpha8, false);

@@ -222,9 +222,9 @@ public class MainGameManager : MonoBehaviour {
 
         Debug.Log(SystemInfo.systemMemorySize);
 
-        // The tutorial is shown only when the stored flag is true. It defaults to false when the
-        // key has never been written.
-        bool _showTutorial = ObscuredPrefs.GetBool("ShowTutorial", false);
+        // The tutorial is shown only when the stored flag is true. It defaults to true when the
+        // key has never been written, so a first start shows it.
+        bool _showTutorial = ObscuredPrefs.GetBool("ShowTutorial", true);
         if (_showTutorial)
         {
             TutorialWindow.SetActive(true);
@@ -291,7 +291,7 @@ public class MainGameManager : MonoBehaviour {
             _colorObject.GetComponent<Toggle>().isOn = false;
         }
         //--------------------------------------------------
-        for (int i = 1; i < _stampSpriteList.Count-1; i++)
+        for (int i = 1; i < _stampSpriteList.Count; i++)
         {
             if(_stampSpriteList[i] != null)
             {

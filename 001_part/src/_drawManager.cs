@@ -300,10 +300,10 @@ public class _drawManager : MonoBehaviour
 			if (listY[listY.Count - 1] > maxY) maxY = listY[(listY.Count - 1)];
 		}
 
-		// Width and height are max minus min, so the last filled column and row fall outside the
-		// crop; a fill from x 10 to 20 gives width 10.
-		int newWidth = maxX - minX;
-		int newHeight = maxY - minY;
+		// Width and height count both ends, so the crop holds every filled pixel; a fill from x 10
+		// to 20 gives width 11.
+		int newWidth = maxX - minX + 1;
+		int newHeight = maxY - minY + 1;
 
 		Debug.Log("xPix: " + listX[0] + ", " + listX[listX.Count - 1] + ". yPix: " + listY[0] + ", " + listY[listY.Count - 1]);
 
@@ -637,10 +637,6 @@ public class _drawManager : MonoBehaviour
 		if (gameMode == Mode.NONE) return;
 
 		if (isDialogMode) return;
-
-		// Lifting outside the draw area returns early and leaves drawInAction and currentLineRef
-		// set, which blocks the next OnFingerDown.
-		if (!detectDrawArea(finger)) return;
 
 		if (currentLineRef != null && currentLineRef.points2.Count == 1)
 		{

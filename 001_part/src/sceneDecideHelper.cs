@@ -109,9 +109,9 @@ public class sceneDecideHelper : MonoBehaviour
             }
         }
 
-        // Outside every range, the stored name is kept, and on first run it is missing and gives
-        // an empty string.
-        StartCoroutine(LoadALevel(PlayerPrefs.GetString("MainSceneName")));
+        // Outside every range, the stored name is kept; on a first run it is missing and the
+        // default read at the top is used.
+        StartCoroutine(LoadALevel(PlayerPrefs.GetString("MainSceneName", mainSceneName)));
     }
 
     IEnumerator LoadALevel(string levelName)
