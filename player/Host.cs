@@ -45,7 +45,7 @@ public class Host
             case "tap": Tap(F(a[1]), F(a[2])); break;
             case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4])); break;
             case "pinch": Pinch(F(a[1]), F(a[2]), F(a[3])); break;
-            case "click": Click(a[1]); break;
+            case "click": Click(a[1], a.Length > 2 ? int.Parse(a[2]) : 1); break;
             case "key":
                 var key = Enum.Parse<KeyCode>(a[1], true);
                 Input.SetKey(key, true);
@@ -122,9 +122,10 @@ public class Host
         Engine.Frame(FrameTime);
     }
 
-    public void Click(string name)
+    /// <summary>Clicks the n-th (from 1) active object of that name, in hierarchy order.</summary>
+    public void Click(string name, int n = 1)
     {
-        var target = GameObject.Find(name);
+        var target = Engine.HierarchyOrder().Where(g => g.activeInHierarchy && g.name == name).Skip(n - 1).FirstOrDefault();
         if (target == null || !EventSystem.Click(target)) Output.WriteLine("No active button or toggle named " + name);
     }
 

@@ -120,3 +120,22 @@ namespace UnityEngine.UI
             Engine.HierarchyOrder().SelectMany(g => g.GetComponents<Toggle>()).Where(t => t.group == this && t.isActiveAndEnabled).ToList();
     }
 }
+
+namespace UnityEngine.UI
+{
+    /// <summary>Lays its active children out left to right from its bottom-left corner, spacing apart, each frame.</summary>
+    public class HorizontalLayoutGroup : MonoBehaviour
+    {
+        public float spacing;
+        void LateUpdate()
+        {
+            float x = 0;
+            foreach (Transform child in transform)
+            {
+                if (!child.gameObject.activeSelf || !(child is RectTransform rt)) continue;
+                rt.SetPosition(new Vector2(x, 0));
+                x += rt.GetSize().x + spacing;
+            }
+        }
+    }
+}
