@@ -18,3 +18,13 @@ public class LaunchTests
         Assert.NotEqual("", PlayerPrefs.GetString("rateLink"));
     }
 }
+
+public class LaunchOutsideRangesTests
+{
+    [Fact]
+    public void FirstLaunchOnAScreenOutsideEveryRatioRangeLoadsTheDefaultMainScene()
+    {
+        using var play = new Play("Launch", 1000, 1000);
+        Assert.Equal("MainScene_9x16_HighRes", SceneManager.GetActiveScene().name);
+    }
+}
