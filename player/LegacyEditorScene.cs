@@ -79,6 +79,7 @@ public static partial class Scenes
         Button("UndoButton", bar, 4 * 146, 0, onClick: draw.setUndoOnce);
         menu._deleteAllButton = Button("DeleteAllButton", bar, 5 * 146, 0);
         menu._shareButton = Button("ShareButton", bar, 6 * 146, 0);
+        Button("HideDialogsButton", root, Screen.width - 130, Screen.height - 130, onClick: menu.forceHideAllOpen);
 
         // ---- palette: one swatch a _colorList2 entry, its sibling index picking the colour ----
         var palette = Rect("Palette", root, limits.anchoredPosition.x, 30, 1000, 100);

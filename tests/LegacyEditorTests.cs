@@ -55,6 +55,8 @@ public class LegacyEditorTests
         Assert.True(Open("BrushOptionsDialog"));
         play.Do("click BrushClose");
         Assert.False(Open("BrushOptionsDialog"));
+        play.Do("click EraserToggle", "click HideDialogsButton");
+        Assert.False(Open("EraserOptionsDialog"));
 
         play.Do("click StampToggle", "click stampButton3");
         Assert.True(Open("StampOptionsDialog") && Open("StampSubOptionsDialog"));
