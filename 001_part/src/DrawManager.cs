@@ -797,24 +797,24 @@ public class DrawManager : MonoBehaviour
                 }
             }
 
-            // The bounds grow from the most recently added pixel after each dequeue, not from the
-            // pixel just dequeued.
-            if (pixelsChanged_X[pixelsChanged_X.Count - 1] < xPixMin)
+            // The bounds grow from each dequeued pixel; every filled pixel is queued once, so the
+            // box holds them all.
+            if (xn < xPixMin)
             {
-                xPixMin = pixelsChanged_X[pixelsChanged_X.Count - 1];
+                xPixMin = xn;
             }
-            if (pixelsChanged_Y[pixelsChanged_Y.Count - 1] < yPixMin)
+            if (yn < yPixMin)
             {
-                yPixMin = pixelsChanged_Y[pixelsChanged_Y.Count - 1];
+                yPixMin = yn;
             }
 
-            if (pixelsChanged_X[pixelsChanged_X.Count - 1] > xPixMax)
+            if (xn > xPixMax)
             {
-                xPixMax = pixelsChanged_X[pixelsChanged_X.Count - 1];
+                xPixMax = xn;
             }
-            if (pixelsChanged_Y[pixelsChanged_Y.Count - 1] > yPixMax)
+            if (yn > yPixMax)
             {
-                yPixMax = pixelsChanged_Y[pixelsChanged_Y.Count - 1];
+                yPixMax = yn;
             }
 
 

@@ -292,12 +292,12 @@ public class _drawManager : MonoBehaviour
 				}
 			}
 
-			// Tracks the bounding box from the most recently added pixel; the seed itself is never
-			// added, so a seed with no matching neighbours leaves the lists empty.
-			if (listX[listX.Count - 1] < minX) minX = listX[(listX.Count - 1)];
-			if (listY[listY.Count - 1] < minY) minY = listY[(listY.Count - 1)];
-			if (listX[listX.Count - 1] > maxX) maxX = listX[(listX.Count - 1)];
-			if (listY[listY.Count - 1] > maxY) maxY = listY[(listY.Count - 1)];
+			// Tracks the bounding box from each dequeued pixel; every filled pixel is queued once, so
+			// the box holds them all.
+			if (xPix < minX) minX = xPix;
+			if (yPix < minY) minY = yPix;
+			if (xPix > maxX) maxX = xPix;
+			if (yPix > maxY) maxY = yPix;
 		}
 
 		// Width and height count both ends, so the crop holds every filled pixel; a fill from x 10
