@@ -41,8 +41,7 @@ public static partial class Scenes
         signature.raycastTarget = false;
         signature.gameObject.SetActive(false);
 
-        var stampSprites = new List<Sprite>();
-        for (int i = 1; i <= 4; i++) stampSprites.Add(BlankSprite("stamp0" + i));
+        var stampSprites = StampSprites();
 
         // The delete target above the picture: its DropOnly cell shows only while a stamp is dragged.
         var deleteContainer = Rect("deleteStampContainer", editorArea, 860, 1220, 120, 120);

@@ -29,7 +29,7 @@ public static partial class Scenes
             new Color(1, 0.5f, 0), new Color(0.5f, 0, 1), new Color(0.6f, 0.3f, 0.1f), Color.black };
         lists._colorList2 = new List<Color>(lists._colorList) { new Color(1, 0.6f, 0.8f), new Color(0, 1, 1),
             new Color(0.5f, 0.5f, 0.5f), new Color(0, 0.4f, 0) };
-        for (int i = 1; i <= 4; i++) lists._stampSpriteList.Add(BlankSprite("stamp" + i));
+        lists._stampSpriteList = StampSprites();
 
         var draw = new GameObject("_drawManager").AddComponent<_drawManager>();
         var menu = new GameObject("_editorMenuManager").AddComponent<_editorMenuManager>();

@@ -36,7 +36,7 @@ public class LegacyEditorTests
 
         play.Do("click StampToggle", "click stampButton2", "click stampSize4", "drag " + Play.At(20, 80) + " " + Play.At(30, 90));
         Assert.Equal(_drawManager.Mode.CUSTOMBRUSH, Draw.gameMode);
-        Assert.Equal("stamp2", LastLine().texture.name);
+        Assert.Equal("stamp02", LastLine().texture.name);
         Assert.Equal(100f, LastLine().lineWidth);
         Assert.Equal(4, Drawn().Count);
 
@@ -60,8 +60,8 @@ public class LegacyEditorTests
 
         play.Do("click StampToggle", "click stampButton3");
         Assert.True(Open("StampOptionsDialog") && Open("StampSubOptionsDialog"));
-        Assert.Equal("stamp3", Play.Find<Image>("subStamp1").sprite.name);
-        Assert.Equal("stamp3", Draw._currentStampTexture.name);
+        Assert.Equal("stamp03", Play.Find<Image>("subStamp1").sprite.name);
+        Assert.Equal("stamp03", Draw._currentStampTexture.name);
 
         play.Do("click BrushToggle", "drag " + Play.At(10, 20) + " " + Play.At(30, 40), "drag " + Play.At(10, 60) + " " + Play.At(30, 60));
         Assert.False(Open("StampOptionsDialog") || Open("StampSubOptionsDialog"));
