@@ -167,7 +167,7 @@ public class EditorTests
         Assert.Equal(Point(25, 60), OnScreen(stamp).center);
 
         play.Do("drag " + Play.At(25, 60) + " " + Play.At(60, 30));
-        Assert.Equal(Point(60, 30), OnScreen(stamp).center);
+        Assert.Equal(Point(60, 30), OnScreen(stamp).min);
         play.Do("click _undoButton");
         Assert.Equal(Point(25, 60), OnScreen(stamp).center);
     }

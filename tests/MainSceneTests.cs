@@ -22,7 +22,7 @@ public class MainSceneTests
     static stampSaveData Stamp(int sprite, float x, float y, float size) => new stampSaveData
     {
         stampSpriteIndex = sprite, siblingIndex = 1, localPosition = new Vector2(x, y),
-        localScale = Vector3.one, localSize = new Vector2(size, size),
+        localScale = new Vector3(0.75f, 0.75f, 1), localSize = new Vector2(size, size),
     };
 
     static string Gallery(string name) => Application.persistentDataPath + "/Gallery/" + name;
