@@ -70,7 +70,6 @@ namespace UnityEngine
         }
 
         internal static void Invoke(MonoBehaviour m, string method, float delay) => invokes.Add((m, method, Time.time + delay));
-        internal static void CancelInvoke(MonoBehaviour m) => invokes.RemoveAll(i => i.target == m);
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -79,7 +78,6 @@ namespace UnityEngine
             Step(c);
             return c;
         }
-        internal static void StopCoroutines(MonoBehaviour m) => coroutines.RemoveAll(c => c.owner == m);
         static void Step(Coroutine c)
         {
             try

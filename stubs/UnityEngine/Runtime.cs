@@ -147,8 +147,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
         public static void SetInt(string key, int value) => Set(key, value);
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void Save() { }
         /// <summary>Host: every stored key and value, for the player's prefs command.</summary>
         public static IEnumerable<KeyValuePair<string, string>> All() => Values.Select(p => new KeyValuePair<string, string>(p.Key, p.Value.ToString()));
     }

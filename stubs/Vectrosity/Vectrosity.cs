@@ -25,7 +25,6 @@ namespace Vectrosity
         public float maxWeldDistance;
         public int endPointsUpdate;
         public RectTransform rectTransform { get; }
-        public string name { get => rectTransform.gameObject.name; set => rectTransform.gameObject.name = value; }
 
         public VectorLine(string name, List<Vector2> points, Texture texture, float width, LineType lineType)
             : this(name, points, texture, width, lineType, Joins.None) { }
