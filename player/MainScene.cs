@@ -12,7 +12,7 @@ public static partial class Scenes
     public static List<Sprite> StampSprites() =>
         Enumerable.Range(1, 4).Select(i => BlankSprite("stamp0" + i)).ToList();
 
-    public const float ThumbWidth = 250, ThumbHeight = 300;
+    const float ThumbWidth = 250, ThumbHeight = 300;
 
     public static void BuildMain()
     {

@@ -3,9 +3,9 @@
 // the parent's bottom-left corner, whatever the anchors and pivot. Setting a size keeps that corner.
 using UnityEngine;
 
-public enum CoordinateSystem { IgnoreAnchorsAndPivot, IgnoreAnchors, IgnorePivot, AsChildOfCanvas }
+public enum CoordinateSystem { IgnoreAnchorsAndPivot }
 
-public enum AnchorsCoordinateSystem { Default, AsChildOfCanvas }
+public enum AnchorsCoordinateSystem { Default }
 
 public static class RectTransformExtensions
 {

@@ -55,7 +55,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message method (private or public) by name; an exception is logged and the frame goes on.</summary>
-        public static void Send(MonoBehaviour m, string method)
+        internal static void Send(MonoBehaviour m, string method)
         {
             var key = (m.GetType(), method);
             if (!messages.TryGetValue(key, out var mi))

@@ -16,16 +16,13 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
     }
 
-    public enum KeyCode { None, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { None, Escape = 27 }
     public enum TouchType { Direct, Indirect, Stylus }
 
     public struct Touch
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
-        public TouchPhase phase;
         public TouchType type;
     }
 
@@ -42,14 +39,7 @@ namespace UnityEngine
         /// <summary>Host: the fingers now on the screen, finger i at positions[i]; the mouse follows the first.</summary>
         public static void SetTouches(params Vector2[] positions)
         {
-            var old = _touches;
-            _touches = positions.Select((p, i) => new Touch
-            {
-                fingerId = i,
-                position = p,
-                deltaPosition = i < old.Length ? p - old[i].position : Vector2.zero,
-                phase = i < old.Length ? (p == old[i].position ? TouchPhase.Stationary : TouchPhase.Moved) : TouchPhase.Began,
-            }).ToArray();
+            _touches = positions.Select((p, i) => new Touch { fingerId = i, position = p }).ToArray();
             if (positions.Length > 0) mousePosition = positions[0];
         }
         /// <summary>Host: holds or releases a key.</summary>

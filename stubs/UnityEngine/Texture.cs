@@ -124,7 +124,6 @@ namespace UnityEngine
     public static class ImageConversion
     {
         public static bool LoadImage(this Texture2D tex, byte[] data) => tex.DecodePNG(data);
-        public static byte[] EncodeToPNG(Texture2D tex) => tex.EncodeToPNG();
     }
 
     public class RenderTexture : Texture
