@@ -54,6 +54,7 @@ public static partial class Scenes
         deleteCell.empty = deleteCell.full = deleteImage.color;
 
         var stampTemplate = Rect("stampToClone", stamps, 0, 0, 100, 100);
+        stampTemplate.pivot = new Vector2(0.5f, 0.5f);
         stampTemplate.gameObject.SetActive(false);
         Image(stampTemplate, Color.white).sprite = stampSprites[0];
         stampTemplate.With<DragAndDropItem>().deleteStampContainer = deleteContainer.gameObject;

@@ -167,9 +167,25 @@ public class EditorTests
         Assert.Equal(Point(25, 60), OnScreen(stamp).center);
 
         play.Do("drag " + Play.At(25, 60) + " " + Play.At(60, 30));
-        Assert.Equal(Point(60, 30), OnScreen(stamp).min);
+        Assert.Equal(Point(60, 30), OnScreen(stamp).center);
         play.Do("click _undoButton");
         Assert.Equal(Point(25, 60), OnScreen(stamp).center);
+
+        play.Do("pinch 540 900 10", "tap 300 900");
+        Assert.Equal(new Rect(262.5f, 862.5f, 75, 75), OnScreen(Stamps().Last()));
+    }
+
+    [Fact]
+    public void J13_J14_OneUndoPutsAMovedStampBackAndTheNextRemovesTheLastStampPlaced()
+    {
+        using var play = Editor().Do("click _Stamp_Button", "click stampSubToggle03",
+            "tap " + Play.At(20, 30), "tap " + Play.At(40, 60), "tap " + Play.At(60, 90), "drag " + Play.At(40, 60) + " " + Play.At(80, 20));
+        var moved = Stamps()[1];
+        play.Do("click _undoButton");
+        Assert.Equal(Point(40, 60), OnScreen(moved).center);
+        play.Do("click _undoButton");
+        Assert.Equal(2, Stamps().Count);
+        Assert.Contains(moved, Stamps());
     }
 
     [Fact]

@@ -54,8 +54,8 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler, IPointerEnterHandler
         if (itemInCell != null)
         {
             // Snapshots parent, sibling index, size, position and scale before the drag moves
-            // anything, so the move can be undone.
-            if (cellType == CellType.DragOnly && drawManager != null)
+            // anything, so the move can be undone. Only the dragged item's own cell records it.
+            if (cellType == CellType.DragOnly && drawManager != null && itemInCell == item)
             {
                 // Zero Z strength and zero randomness keep the shake flat and regular.
                 item.GetComponentInParent<RectTransform>().DOShakeScale(0.4f, new Vector3(0.2f,0.2f, 0 ),5,0);

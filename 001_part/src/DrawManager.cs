@@ -149,8 +149,8 @@ public class DrawManager : MonoBehaviour
                     GameObject stampItem = Instantiate(stampToClone, stampsContainer.transform, false);
                     stampItem.GetComponent<Image>().sprite = _stamp;
                     stampItem.SetActive(true);
-                    stampItem.GetComponent<RectTransform>().SetPosition(_localposition, CoordinateSystem.IgnoreAnchorsAndPivot);
                     stampItem.GetComponent<RectTransform>().localScale = _localScale;
+                    stampItem.GetComponent<RectTransform>().SetPosition(_localposition, CoordinateSystem.IgnoreAnchorsAndPivot);
                     stampItem.GetComponent<RectTransform>().SetSize(_localSize, CoordinateSystem.IgnoreAnchorsAndPivot);
                 }
             }
