@@ -104,6 +104,18 @@ public class MainSceneTests
     }
 
     [Fact]
+    public void J17_AfterAOI_9AndAOI_10ANewPictureIsSavedAsAOI_11AndBothStayUntouched()
+    {
+        var old = new[] { "AOI_9__test.png", "AOI_9__test.png.stm", "AOI_10__test.png", "AOI_10__test.png.stm" };
+        using var play = Drawn(data => { Saved(data, old[0], Stamp(0, 10, 20, 50)); Saved(data, old[2], Stamp(1, 30, 40, 60)); });
+        var before = old.Select(f => File.ReadAllBytes(Gallery(f))).ToList();
+        play.Do("click _SaveButton");
+
+        Assert.True(File.Exists(Gallery("AOI_11__test.png")));
+        Assert.Equal(before, old.Select(f => File.ReadAllBytes(Gallery(f))));
+    }
+
+    [Fact]
     public void J18_HomeSavesAChangedPictureUnderItsOwnNameThenShowsIt()
     {
         using var play = new Play(prepareData: data => Saved(data, "AOI_1__test.png", Stamp(1, 200, 300, 100)));

@@ -924,16 +924,21 @@ public class MainGameManager : MonoBehaviour {
             if (_files.Length != 0)
             {
                 // The 4 is the length of the "AOI_" prefix. The number is the text between that
-                // prefix and "__". For example, "AOI_12__x.png" gives 12, and the new file gets
-                // 13.
+                // prefix and "__". For example, "AOI_12__x.png" gives 12. The listing is in name
+                // order, not number order, so the new file gets one more than the highest number.
                 int _tmp1 = 4;
-                int _tmp2 = _files[_files.Length - 1].IndexOf("__");
-                int _tmp3 = _tmp2 - _tmp1;
-                string _tmpString = _files[_files.Length - 1].Substring(_tmp1, _tmp3);
-                if (int.TryParse(_tmpString, out _imageNumber))
-                    _imageNumber++;
-                else
-                    _imageNumber = UnityEngine.Random.Range(500, 100000);
+                int _highest = 0;
+                foreach (string _file in _files)
+                {
+                    int _tmp2 = _file.IndexOf("__");
+                    int _tmp3 = _tmp2 - _tmp1;
+                    string _tmpString = _file.Substring(_tmp1, _tmp3);
+                    if (int.TryParse(_tmpString, out _imageNumber))
+                        _highest = Math.Max(_highest, _imageNumber + 1);
+                    else
+                        _highest = Math.Max(_highest, UnityEngine.Random.Range(500, 100000));
+                }
+                _imageNumber = _highest;
             }
             string _format = GameObject.Find("maskArea").GetComponent<RawImage>().texture.name;
             // The mask texture's name is embedded after "__" in the file name.
