@@ -154,17 +154,23 @@ public static partial class Scenes
             draw.deleteAll();
             menu.restoreGameMode();
             menu.forceHideDialog(deleteAll);
+            draw.resetDialogMode();
         });
         Button("No", deleteAll.transform, 160, 30, onClick: () =>
         {
             menu.restoreGameMode();
             menu.forceHideDialog(deleteAll);
+            draw.resetDialogMode();
         });
 
         // Nothing in the code calls setActiveDialog, so the Escape helper acts only on what the scene
         // hands it: the share dialog when it opens.
         menu._ShareOptionsDialog = Dialog("ShareOptionsDialog", 1520);
         menu._shareButton.onClick.AddListener(() => escape.setActiveDialog(menu._ShareOptionsDialog));
-        Close("ShareClose", menu._ShareOptionsDialog);
+        Button("ShareClose", menu._ShareOptionsDialog.transform, 860, 30, onClick: () =>
+        {
+            menu.forceHideDialog(menu._ShareOptionsDialog);
+            draw.resetDialogMode();
+        });
     }
 }

@@ -95,6 +95,26 @@ public class LegacyEditorTests
     }
 
     [Fact]
+    public void J22_J23_ATapFillsAfterDeleteAllNoYesAndShareClose()
+    {
+        using var play = new Play();
+        play.Do(New, "click DeleteAllButton", "click No", "tap " + Play.At(25, 60));
+        Assert.Single(Drawn());
+        play.Do("click DeleteAllButton", "click Yes", "tap " + Play.At(25, 60));
+        Assert.Single(Drawn());
+        play.Do("click ShareButton", "click ShareClose", "tap " + Play.At(60, 60));
+        Assert.Equal(2, Drawn().Count);
+    }
+
+    [Fact]
+    public void J23_AnUndoAfterATapOnTheLineArtUndoesTheLastFill()
+    {
+        using var play = new Play();
+        play.Do(New, "tap " + Play.At(25, 60), "tap " + Play.At(50, 60), "click UndoButton");
+        Assert.Empty(Drawn());
+    }
+
+    [Fact]
     public void StrokeEndingOffThePictureEndsAndTheNextStrokeDraws()
     {
         using var play = new Play();

@@ -575,7 +575,7 @@ public class _drawManager : MonoBehaviour
 			Vector2 finalPosition = new Vector2(pointerPosition2.x * baseImageWidth / baseArea.rect.width, pointerPosition2.y * baseImageHeight / baseArea.rect.height);
 
 			GameObject floodFillObj = FloodFillMaskOnlyWithThreshold((int)finalPosition.x, (int)finalPosition.y);
-			undoList.Add(floodFillObj);
+			if (floodFillObj != null) undoList.Add(floodFillObj);
 		}
 	}
 
