@@ -101,7 +101,8 @@ public static partial class Scenes
             d.SetActive(false);
             return d;
         }
-        void Close(string name, GameObject dialog) => Button(name, dialog.transform, 860, 30, onClick: () => menu.forceHideDialog(dialog));
+        void Close(string name, GameObject dialog, System.Action after = null) =>
+            Button(name, dialog.transform, 860, 30, onClick: () => { menu.forceHideDialog(dialog); after?.Invoke(); });
         Toggle[] Sizes(string name, GameObject dialog)
         {
             var group = Group(dialog.transform, name + "Group");
@@ -167,10 +168,6 @@ public static partial class Scenes
         // hands it: the share dialog when it opens.
         menu._ShareOptionsDialog = Dialog("ShareOptionsDialog", 1520);
         menu._shareButton.onClick.AddListener(() => escape.setActiveDialog(menu._ShareOptionsDialog));
-        Button("ShareClose", menu._ShareOptionsDialog.transform, 860, 30, onClick: () =>
-        {
-            menu.forceHideDialog(menu._ShareOptionsDialog);
-            draw.resetDialogMode();
-        });
+        Close("ShareClose", menu._ShareOptionsDialog, draw.resetDialogMode);
     }
 }
