@@ -43,14 +43,14 @@ public static partial class Scenes
 
         var stampSprites = StampSprites();
 
-        // The delete target above the picture: its DropOnly cell shows only while a stamp is dragged.
+        // The delete target above the picture: its DropOnly cell (no draw manager)
+        // shows only while a stamp is dragged.
         var deleteContainer = Rect("deleteStampContainer", editorArea, 860, 1220, 120, 120);
         var deleteImage = Image(Fill("deleteCell", deleteContainer), new Color(1, 0.3f, 0.3f));
         deleteImage.sprite = BlankSprite("trash");
         deleteImage.enabled = false;
         var deleteCell = deleteImage.gameObject.AddComponent<DragAndDropCell>();
         deleteCell.cellType = DragAndDropCell.CellType.DropOnly;
-        deleteCell.drawManager = draw;
         deleteCell.empty = deleteCell.full = deleteImage.color;
 
         var stampTemplate = Rect("stampToClone", stamps, 0, 0, 100, 100);

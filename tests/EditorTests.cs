@@ -218,18 +218,19 @@ public class EditorTests
     }
 
     [Fact]
-    public void Issue7_TheFillSpriteOfARoundRegionHoldsEveryFilledPixelInBothEditors()
+    public void Issue7_TheFillSpriteOfARoundRegionHoldsEveryFilledPixelAndAnIsolatedPixelFillsInBothEditors()
     {
         using var play = new Play();
         var mask = new Texture2D(100, 120);
         for (int y = 0; y < 120; y++)
             for (int x = 0; x < 100; x++)
-                mask.SetPixel(x, y, Mathf.Abs(x - 50) + Mathf.Abs(y - 60) < 30 ? Color.clear : Color.black);
+                mask.SetPixel(x, y, Mathf.Abs(x - 50) + Mathf.Abs(y - 60) < 30 || (x == 10 && y == 10) ? Color.clear : Color.black);
         System.IO.File.WriteAllBytes(System.IO.Path.Combine(play.Assets, "Resources", "_masks", "diamond.png"), mask.EncodeToPNG());
-        play.Do("new diamond", "click tutorialClose", "tap " + Play.At(50, 60));
-        Assert.Equal((59, 59), (Fills().Single().sprite.texture.width, Fills().Single().sprite.texture.height));
-        play.Do("new _masks/diamond LegacyEditorScene", "tap " + Play.At(50, 60));
-        var legacyFill = Play.Find("baseArea").GetComponentsInChildren<Image>().Single(i => i.sprite != null);
-        Assert.Equal((59, 59), (legacyFill.sprite.texture.width, legacyFill.sprite.texture.height));
+        var sizes = new[] { (59, 59), (1, 1) };
+        play.Do("new diamond", "click tutorialClose", "tap " + Play.At(50, 60), "tap " + Play.At(10, 10));
+        Assert.Equal(sizes, Fills().Select(f => (f.sprite.texture.width, f.sprite.texture.height)));
+        play.Do("new _masks/diamond LegacyEditorScene", "tap " + Play.At(50, 60), "tap " + Play.At(10, 10));
+        var legacyFills = Play.Find("baseArea").GetComponentsInChildren<Image>().Where(i => i.sprite != null);
+        Assert.Equal(sizes, legacyFills.Select(f => (f.sprite.texture.width, f.sprite.texture.height)));
     }
 }

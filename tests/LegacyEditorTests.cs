@@ -95,7 +95,7 @@ public class LegacyEditorTests
     }
 
     [Fact]
-    public void J22_J23_ATapFillsAfterDeleteAllNoYesAndShareClose()
+    public void J22_J23_ATapFillsAfterDeleteAllNoYesEscapeAndShareClose()
     {
         using var play = new Play();
         play.Do(New, "click DeleteAllButton", "click No", "tap " + Play.At(25, 60));
@@ -104,6 +104,8 @@ public class LegacyEditorTests
         Assert.Single(Drawn());
         play.Do("click ShareButton", "click ShareClose", "tap " + Play.At(60, 60));
         Assert.Equal(2, Drawn().Count);
+        play.Do("click DeleteAllButton", "key Escape", "tap " + Play.At(85, 60));
+        Assert.Equal(3, Drawn().Count);
     }
 
     [Fact]

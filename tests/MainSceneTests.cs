@@ -63,6 +63,18 @@ public class MainSceneTests
         play.Host.Wait(0.5f);
         Assert.NotSame(title, Play.Find<RectTransform>("Title"));
         Assert.Equal(new Vector2(100, 900), Corner(Play.Find("Title").transform));
+
+        // A save with one entry more than the canvas holds, then a screen whose tag has no save.
+        var layout = ES2.Load<rectTrHelper>("sceneData.scn?tag=MainScene_9x16_HighRes_9a16");
+        layout.listrectTrData.Add(layout.listrectTrData[1]);
+        ES2.Save(layout, "sceneData.scn?tag=MainScene_9x16_HighRes_9a16");
+        foreach (int width in new[] { 1080, 1200 })
+        {
+            Screen.SetResolution(width, 1920, false);
+            SceneManager.LoadScene(SceneManager.GetActiveScene().name);
+            play.Host.Wait(0.5f);
+        }
+        Assert.DoesNotContain(play.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]
@@ -113,6 +125,14 @@ public class MainSceneTests
 
         Assert.True(File.Exists(Gallery("AOI_11__test.png")));
         Assert.Equal(before, old.Select(f => File.ReadAllBytes(Gallery(f))));
+    }
+
+    [Fact]
+    public void J17_AGalleryFileWithoutTheSeparatorStillLetsANewPictureSave()
+    {
+        using var play = Drawn(data => Saved(data, "cover.png"));
+        play.Do("click _SaveButton");
+        Assert.Single(Directory.GetFiles(Gallery(""), "AOI_*__test.png"));
     }
 
     [Fact]

@@ -119,9 +119,13 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler, IPointerEnterHandler
             // Dropping back onto the source cell does nothing.
             if (item != null && cell != this)
             {
-                // Assumes the entry added at drag start is the last one in the list.
-                UndoType undoType = drawManager.UndoManager.undoTypeList[drawManager.UndoManager.undoTypeList.Count - 1];
-                undoType.undoMode = UndoMode.DELETE_STAMP;
+                // The source cell added the last entry at drag start only when it is DragOnly with a
+                // draw manager; a drop-only cell has none of its own.
+                if (cell.cellType == CellType.DragOnly && cell.drawManager != null)
+                {
+                    UndoType undoType = cell.drawManager.UndoManager.undoTypeList[cell.drawManager.UndoManager.undoTypeList.Count - 1];
+                    undoType.undoMode = UndoMode.DELETE_STAMP;
+                }
 
                 PlaceItem(item.gameObject);
                 desc.item = item;

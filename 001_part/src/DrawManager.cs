@@ -563,6 +563,7 @@ public class DrawManager : MonoBehaviour
                     case DrawMode.BRUSH:
                     case DrawMode.ERASER:
                         // recreate dot
+                        Destroy(currentLineRef.rectTransform.gameObject);
                         currentLineRef = null;
                         createLine(LineDataList[2], CurrentBrushWidth, ref currentLineRef);
                         currentLineRef.SetCanvas(vectorLineCanvas);
@@ -705,6 +706,11 @@ public class DrawManager : MonoBehaviour
         // Marks pixels already queued so that each is visited once. Only the first byte of each
         // 4-byte slot is used, which keeps the same index math as maskPixels.
         lockMaskPixels = new byte[width * height * 4];
+        // The start pixel is filled and marked like the others, so an isolated one still fills.
+        DrawPoint2(width * y + x);
+        lockMaskPixels[(width * y + x) * 4] = 1;
+        pixelsChanged_X.Add(x);
+        pixelsChanged_Y.Add(y);
 
 
         // Bounding box of the filled pixels, in mask pixels. It sizes and places the cropped
@@ -835,6 +841,7 @@ public class DrawManager : MonoBehaviour
         // Copies only the bounding box out of the full-size mask, so the sprite holds just the
         // filled area.
         tex.SetPixels(_maskTex_complete.GetPixels(xPixMin, yPixMin, yPixCount, xPixCount));
+        Destroy(_maskTex_complete);
         tex.Apply(true);
 
         // The pivot is the bottom-left corner, which matches the bottom-left based position set

@@ -603,6 +603,10 @@ public class MainGameManager : MonoBehaviour {
         DisableMainPanel = false;
         isDeleteAllOptionsOn = false;
         TransitionHelper.TransitionOut(_DeleteAllOptionsDialog);
+        if (DrawManager.DrawMode == DrawMode.STAMP)
+            DisableStampsArea = false;
+        else
+            DisableStampsArea = true;
     }
 
 
@@ -932,7 +936,8 @@ public class MainGameManager : MonoBehaviour {
                 {
                     int _tmp2 = _file.IndexOf("__");
                     int _tmp3 = _tmp2 - _tmp1;
-                    string _tmpString = _file.Substring(_tmp1, _tmp3);
+                    // A name without "__" after the prefix has no number text.
+                    string _tmpString = _tmp3 > 0 ? _file.Substring(_tmp1, _tmp3) : string.Empty;
                     if (int.TryParse(_tmpString, out _imageNumber))
                         _highest = Math.Max(_highest, _imageNumber + 1);
                     else

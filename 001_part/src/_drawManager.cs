@@ -192,6 +192,11 @@ public class _drawManager : MonoBehaviour
 
 		// Visit flags share the RGBA stride of maskPixels, so only every fourth byte is used.
 		lockMaskPixels = new byte[w * h * 4];
+		// The start pixel is filled and marked like the others, so an isolated one still fills.
+		DrawPoint2(w * y + x);
+		lockMaskPixels[(w * y + x) * 4] = 1;
+		listX.Add(x);
+		listY.Add(y);
 
 		int minX = int.MaxValue;
 		int maxX = int.MinValue;
@@ -316,6 +321,7 @@ public class _drawManager : MonoBehaviour
 
 		tex.wrapMode = TextureWrapMode.Clamp;
 		tex.SetPixels(newTexture.GetPixels(minX, minY, newWidth, newHeight));
+		Destroy(newTexture);
 		tex.Apply(false);
 
 		Sprite clonedSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
@@ -818,8 +824,7 @@ public class _drawManager : MonoBehaviour
 			positionHelper.y = Mathf.Clamp(positionHelper.y, localYOrg - (zoomDragHelper.localScale.y - 1) * zoomDragHelper.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y, localYOrg);
 			zoomDragHelper.SetPosition(positionHelper, CoordinateSystem.IgnoreAnchorsAndPivot, false);
 		}
-
-		if (canDrag && draggingFinger != null)
+		else if (canDrag && draggingFinger != null)
 		{
 			Vector2 positionHelper = zoomDragHelper.GetPosition(CoordinateSystem.IgnoreAnchorsAndPivot, false);
 			positionHelper.x += draggingFinger.DeltaScreenPosition.x;

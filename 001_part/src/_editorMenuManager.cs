@@ -196,6 +196,7 @@ public class _editorMenuManager : MonoBehaviour {
         if (isDeleteAllOptionsOn) {
             TransitionHelper.TransitionOut(_DeleteAllOptionsDialog, null);
             isDeleteAllOptionsOn = false;
+            restoreGameMode();
         }
         if (isShareOptionsOn) {
             TransitionHelper.TransitionOut(_ShareOptionsDialog, null);

@@ -12,6 +12,9 @@ public class fillGameObjectHelper : MonoBehaviour, IPointerDownHandler
 		var texture = GetComponent<UnityEngine.UI.Image>().sprite.texture;
 		Vector2 localClick;
 		RectTransformUtility.ScreenPointToLocalPointInRectangle(rect, eventData.position, null, out localClick);
+		// The local point is measured from the pivot; the texture's pixels start at the bottom-left.
+		localClick.x += rect.pivot.x * rect.rect.width;
+		localClick.y += rect.pivot.y * rect.rect.height;
 		// Maps rect-local units to texture pixels, e.g. a 500-wide rect over a 1000-pixel texture
 		// doubles x.
 		localClick.x *= (float)texture.width / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x;

@@ -40,16 +40,16 @@ public class saveLoadRectTr : MonoBehaviour
         if (aspectRatio > 0.55f && aspectRatio < 0.58)
             sceneSaveTag = SceneManager.GetActiveScene().name + "_9a16";
 
-        // Without a save file the scene keeps its built-in layout.
-        if (!ES2.Exists("sceneData.scn")) //If this file doesn't exist...
+        // Without a save under this tag the scene keeps its built-in layout.
+        if (!ES2.Exists("sceneData.scn?tag=" + sceneSaveTag)) //If this tag doesn't exist...
             return;  //...exit.
 
         var data = ES2.Load<rectTrHelper>("sceneData.scn?tag="+ sceneSaveTag);
 
         // Entries are matched by hierarchy order, so the saved and current hierarchies must have
-        // the same order and count; includes inactive children.
+        // the same order; includes inactive children. Entries past the current count are skipped.
         RectTransform[] rectTr = canvas.GetComponentsInChildren<RectTransform>(true);
-        for(int i=0;i<data.listrectTrData.Count; ++i)
+        for(int i=0;i<data.listrectTrData.Count && i<rectTr.Length; ++i)
         {
             rectTr[i].SetAnchorsPosition(data.listrectTrData[i].anchorsPosition, AnchorsCoordinateSystem.Default, false, true);
             rectTr[i].SetAnchorsSize(data.listrectTrData[i].anchorsSize, AnchorsCoordinateSystem.Default, false, true);

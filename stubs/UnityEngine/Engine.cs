@@ -118,6 +118,7 @@ namespace UnityEngine
                     c.go.components.Remove(c);
                     c.destroyed = true;
                 }
+                else if (!(obj is Component)) obj.destroyed = true;
             }
         }
         static void Retire(MonoBehaviour m, bool wasEnabled)
