@@ -585,8 +585,9 @@ public class MainGameManager : MonoBehaviour {
 
     void implementEscKey()
     {
+        // Escape answers the delete-all dialog as No does.
         if(isDeleteAllOptionsOn)
-            hideDeleteAllDialog();
+            _DA_BtnNO.onClick.Invoke();
         if(isShareOptionsOn)
             hideShareDialog();
         hideSubDialogs();
@@ -603,10 +604,6 @@ public class MainGameManager : MonoBehaviour {
         DisableMainPanel = false;
         isDeleteAllOptionsOn = false;
         TransitionHelper.TransitionOut(_DeleteAllOptionsDialog);
-        if (DrawManager.DrawMode == DrawMode.STAMP)
-            DisableStampsArea = false;
-        else
-            DisableStampsArea = true;
     }
 
 
