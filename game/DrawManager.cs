@@ -59,7 +59,7 @@ public class DrawManager : MonoBehaviour
     private int lineIndex;
     private bool drawInAction;
     private Texture2D maskTex;
-    private byte[] pixels2;
+    private byte[] fillPixels;
     private byte[] maskPixels;
     private byte[] clearPixels;
     private byte[] lockMaskPixels;
@@ -135,8 +135,7 @@ public class DrawManager : MonoBehaviour
 
             if (ES2.Exists(Application.persistentDataPath + "/Gallery/" + drawingName + ".stm"))
             {
-                stampSaveHelper loadInfo = new stampSaveHelper();
-                loadInfo = ES2.Load<stampSaveHelper>(Application.persistentDataPath + "/Gallery/" + drawingName + ".stm");
+                stampSaveHelper loadInfo = ES2.Load<stampSaveHelper>(Application.persistentDataPath + "/Gallery/" + drawingName + ".stm");
                 for (int i = 0; i < loadInfo.stampSaveList.Count; i++)
                 {
                     // Saved stamps store an index into the shared sprite list, not the sprite
@@ -212,7 +211,7 @@ public class DrawManager : MonoBehaviour
 
     public void OnFingerDown(LeanFinger finger)
     {
-        if (!detectDrawArea2(finger))
+        if (!detectDrawAreaLimits(finger))
         {
             return;
         }
@@ -300,7 +299,7 @@ public class DrawManager : MonoBehaviour
 
     public void OnFingerTap(LeanFinger finger)
     {
-        if (!detectDrawArea2(finger))
+        if (!detectDrawAreaLimits(finger))
         {
             return;
         }
@@ -340,8 +339,6 @@ public class DrawManager : MonoBehaviour
                 List<RaycastResult> raycastResultsFillObject = new List<RaycastResult>();
                 EventSystem.current.RaycastAll(pointer, raycastResults);
 
-                int num = raycastResults.Count;
-
                 for (int i = 0; i < raycastResults.Count; i++)
                 {
                     if (raycastResults[i].gameObject.tag == "fillObject")
@@ -357,19 +354,19 @@ public class DrawManager : MonoBehaviour
                     // The hit point is scaled from rect units to sprite texture pixels so the tap
                     // can be tested against the fill shape. For a 100-pixel texture in a 50-unit
                     // rect, a local x of 20 maps to 40.
-                    Texture2D theImageText = raycastResultsFillObject[i].gameObject.transform.GetComponent<Image>().sprite.texture;
+                    Texture2D fillTexture = raycastResultsFillObject[i].gameObject.transform.GetComponent<Image>().sprite.texture;
 
                     Vector2 pos;
                     RectTransformUtility.ScreenPointToLocalPointInRectangle(hitRect, finger.ScreenPosition, null, out pos);
 
 
-                    pos.x *= theImageText.width / hitRect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x;
-                    pos.y *= theImageText.height / hitRect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y;
+                    pos.x *= fillTexture.width / hitRect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x;
+                    pos.y *= fillTexture.height / hitRect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y;
 
 
                     // Only an exactly opaque texel counts as a hit. Transparent parts of the
                     // fill's bounding box let the tap fall through to objects beneath.
-                    if (theImageText.GetPixel((int)pos.x, (int)pos.y).a == 1)
+                    if (fillTexture.GetPixel((int)pos.x, (int)pos.y).a == 1)
                     {
                         existingFillObjects.Add(raycastResultsFillObject[i].gameObject);
                     }
@@ -427,10 +424,10 @@ public class DrawManager : MonoBehaviour
 
                 fillImageObject.DOFillAmount(1, 0.3f);
 
-                UndoType newLine = new UndoType();
-                newLine.undoMode = UndoMode.ADD_GAMEOBJECT;
-                newLine.theObject = theFillObject;
-                UndoManager.undoTypeList.Add(newLine);
+                UndoType newFill = new UndoType();
+                newFill.undoMode = UndoMode.ADD_GAMEOBJECT;
+                newFill.theObject = theFillObject;
+                UndoManager.undoTypeList.Add(newFill);
 
                 mainGameManager.IsModifiedAfterManualSave = true;
             }
@@ -460,10 +457,10 @@ public class DrawManager : MonoBehaviour
 
 
 
-            UndoType newLine = new UndoType();
-            newLine.undoMode = UndoMode.ADD_GAMEOBJECT;
-            newLine.theObject = stampItem;
-            UndoManager.undoTypeList.Add(newLine);
+            UndoType newStamp = new UndoType();
+            newStamp.undoMode = UndoMode.ADD_GAMEOBJECT;
+            newStamp.theObject = stampItem;
+            UndoManager.undoTypeList.Add(newStamp);
 
             mainGameManager.IsModifiedAfterManualSave = true;
         }
@@ -479,7 +476,7 @@ public class DrawManager : MonoBehaviour
         if (DrawMode == DrawMode.NONE)
             return;
 
-        if (!detectDrawArea2(finger))
+        if (!detectDrawAreaLimits(finger))
         {
             return;
         }
@@ -556,7 +553,7 @@ public class DrawManager : MonoBehaviour
                 canUpdateLine = false;
                 // A tiny offset so the second point differs from the first and the line has a
                 // drawable segment.
-                Vector2 dummy = new Vector2(0.0001f, 0.00001f);
+                Vector2 dotOffset = new Vector2(0.0001f, 0.00001f);
 
                 switch (DrawMode)
                 {
@@ -584,7 +581,7 @@ public class DrawManager : MonoBehaviour
                         currentLineRef.rectTransform.anchorMin = new Vector2(0, 0);
                         currentLineRef.rectTransform.anchorMax = new Vector2(1, 1);
                         currentLineRef.points2.Add(finger.ScreenPosition);
-                        currentLineRef.points2.Add(finger.ScreenPosition + dummy);
+                        currentLineRef.points2.Add(finger.ScreenPosition + dotOffset);
 
                         currentLineRef.Draw();
                         break;
@@ -615,7 +612,7 @@ public class DrawManager : MonoBehaviour
 
     public void OnFingerMultiDrag(Vector2 _vect)
     {
-        if(!detectDrawArea3())
+        if(!detectMouseInDrawAreaLimits())
         {
             return;
         }
@@ -642,9 +639,6 @@ public class DrawManager : MonoBehaviour
 
         maskPixels = new byte[width * height * 4];
 
-        int highlightSize = 5;
-        int highlightArea = highlightSize * highlightSize;
-        int highlightOffset = Mathf.FloorToInt((highlightSize / 2));
         int num = 0;
 
         for (int ye = 0; ye < height; ye++)
@@ -693,7 +687,7 @@ public class DrawManager : MonoBehaviour
 
         // One byte per mask pixel, laid out row by row from the bottom row up. It becomes raw
         // Alpha8 data, so a filled pixel is 255 and every other pixel stays 0.
-        this.pixels2 = new byte[width * height];
+        this.fillPixels = new byte[width * height];
 
         Queue<int> queueX = new Queue<int>();
         Queue<int> queueY = new Queue<int>();
@@ -707,7 +701,7 @@ public class DrawManager : MonoBehaviour
         // 4-byte slot is used, which keeps the same index math as maskPixels.
         lockMaskPixels = new byte[width * height * 4];
         // The start pixel is filled and marked like the others, so an isolated one still fills.
-        DrawPoint2(width * y + x);
+        DrawPoint(width * y + x);
         lockMaskPixels[(width * y + x) * 4] = 1;
         pixelsChanged_X.Add(x);
         pixelsChanged_Y.Add(y);
@@ -741,7 +735,7 @@ public class DrawManager : MonoBehaviour
                     queueX.Enqueue(xn);
                     queueY.Enqueue(yn - 1);
 
-                    DrawPoint2(pixelsIndex);
+                    DrawPoint(pixelsIndex);
                     lockMaskPixels[index] = 1;
 
                     pixelsChanged_X.Add(xn);
@@ -759,7 +753,7 @@ public class DrawManager : MonoBehaviour
                     queueX.Enqueue(xn + 1);
                     queueY.Enqueue(yn);
 
-                    DrawPoint2(pixelsIndex);
+                    DrawPoint(pixelsIndex);
                     lockMaskPixels[index] = 1;
 
                     pixelsChanged_X.Add(xn + 1);
@@ -777,7 +771,7 @@ public class DrawManager : MonoBehaviour
                     queueX.Enqueue(xn - 1);
                     queueY.Enqueue(yn);
 
-                    DrawPoint2(pixelsIndex);
+                    DrawPoint(pixelsIndex);
                     lockMaskPixels[index] = 1;
 
                     pixelsChanged_X.Add(xn - 1);
@@ -795,7 +789,7 @@ public class DrawManager : MonoBehaviour
                     queueX.Enqueue(xn);
                     queueY.Enqueue(yn + 1);
 
-                    DrawPoint2(pixelsIndex);
+                    DrawPoint(pixelsIndex);
                     lockMaskPixels[index] = 1;
 
                     pixelsChanged_X.Add(xn);
@@ -825,23 +819,21 @@ public class DrawManager : MonoBehaviour
 
 
         }
-        // yPixCount holds the horizontal span and xPixCount the vertical span. They are passed in
-        // that order as the texture width and height below.
-        int yPixCount = xPixMax - xPixMin + 1;
-        int xPixCount = yPixMax - yPixMin + 1;
+        int xPixCount = xPixMax - xPixMin + 1;
+        int yPixCount = yPixMax - yPixMin + 1;
         Debug.Log("xPix: " + pixelsChanged_X[0] + ", " + pixelsChanged_X[pixelsChanged_X.Count - 1] + ". yPix: " + pixelsChanged_Y[0] + ", " + pixelsChanged_Y[pixelsChanged_Y.Count - 1]);
 
-        Texture2D tex = new Texture2D(yPixCount, xPixCount, TextureFormat.Alpha8, false);
-        Texture2D _maskTex_complete = new Texture2D(width, height, TextureFormat.Alpha8, false);
-        _maskTex_complete.wrapMode = TextureWrapMode.Clamp;
-        // pixels2 has exactly width * height bytes, which matches an Alpha8 texture of the full
+        Texture2D tex = new Texture2D(xPixCount, yPixCount, TextureFormat.Alpha8, false);
+        Texture2D fullSizeTex = new Texture2D(width, height, TextureFormat.Alpha8, false);
+        fullSizeTex.wrapMode = TextureWrapMode.Clamp;
+        // fillPixels has exactly width * height bytes, which matches an Alpha8 texture of the full
         // mask size.
-        _maskTex_complete.LoadRawTextureData(pixels2);
+        fullSizeTex.LoadRawTextureData(fillPixels);
         tex.wrapMode = TextureWrapMode.Clamp;
         // Copies only the bounding box out of the full-size mask, so the sprite holds just the
         // filled area.
-        tex.SetPixels(_maskTex_complete.GetPixels(xPixMin, yPixMin, yPixCount, xPixCount));
-        Destroy(_maskTex_complete);
+        tex.SetPixels(fullSizeTex.GetPixels(xPixMin, yPixMin, xPixCount, yPixCount));
+        Destroy(fullSizeTex);
         tex.Apply(true);
 
         // The pivot is the bottom-left corner, which matches the bottom-left based position set
@@ -865,13 +857,13 @@ public class DrawManager : MonoBehaviour
         rasterObject.GetComponent<RectTransform>().SetHeight((2f + tex.height * baseArea.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y / height), CoordinateSystem.IgnoreAnchorsAndPivot);
         rasterObject.GetComponent<RectTransform>().SetWidth((2f + tex.width * baseArea.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x / width), CoordinateSystem.IgnoreAnchorsAndPivot);
 
-        Vector2 calculatedPos2;
+        Vector2 fillPosition;
         // Shifts back by 1 unit to centre the 2-unit padding. With the same sizes, xPixMin 200
         // gives x = 99.
-        calculatedPos2.x = xPixMin * baseArea.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x / width - 1f;
-        calculatedPos2.y = (yPixMin * baseArea.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y / height - 1f);
+        fillPosition.x = xPixMin * baseArea.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x / width - 1f;
+        fillPosition.y = (yPixMin * baseArea.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y / height - 1f);
 
-        rasterObject.GetComponent<RectTransform>().SetPosition(calculatedPos2, CoordinateSystem.IgnoreAnchorsAndPivot);
+        rasterObject.GetComponent<RectTransform>().SetPosition(fillPosition, CoordinateSystem.IgnoreAnchorsAndPivot);
 
         return rasterObject;
     }
@@ -901,13 +893,13 @@ public class DrawManager : MonoBehaviour
     /// <summary>
     /// Marks one pixel as filled. The index counts pixels, not RGBA bytes.
     /// </summary>
-    public void DrawPoint2(int pixel2)
+    public void DrawPoint(int pixelIndex)
     {
-        pixels2[pixel2] = 255;
+        fillPixels[pixelIndex] = 255;
 
     }
     /// <summary>
-    /// Checks the touch against the picture itself. detectDrawArea2 checks the wider drawing-area
+    /// Checks the touch against the picture itself. detectDrawAreaLimits checks the wider drawing-area
     /// limits. The null camera treats positions as overlay screen space.
     /// </summary>
     private bool detectDrawArea(LeanFinger finger)
@@ -920,7 +912,7 @@ public class DrawManager : MonoBehaviour
             return true;
     }
 
-    private bool detectDrawArea2(LeanFinger finger)
+    private bool detectDrawAreaLimits(LeanFinger finger)
     {
 
         Vector2 touchPos = finger.ScreenPosition;
@@ -931,7 +923,7 @@ public class DrawManager : MonoBehaviour
             return true;
     }
 
-    private bool detectDrawArea3()
+    private bool detectMouseInDrawAreaLimits()
     {
 
         Vector2 touchPos = Input.mousePosition;
