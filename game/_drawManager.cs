@@ -83,10 +83,10 @@ public class _drawManager : MonoBehaviour
 	/// Largest per-channel difference, 0 to 255, still treated as the same region during a fill;
 	/// 128 lets soft anti-aliased edges join in.
 	/// </summary>
-	public byte paintThreshold = (byte)128;
+	public byte paintThreshold = 128;
 	private Texture2D maskTex;
 
-	private byte[] pixels2;
+	private byte[] fillPixels;
 	private byte[] maskPixels;
 	private byte[] clearPixels;
 	private byte[] lockMaskPixels;
@@ -159,41 +159,41 @@ public class _drawManager : MonoBehaviour
 		List<int> listY = new List<int>();
 
 		//	Get the colour to replace at the position
-		byte bpr = maskPixels[(w * y + x) * 4 + 0];
-		byte bpg = maskPixels[(w * y + x) * 4 + 1];
-		byte bpb = maskPixels[(w * y + x) * 4 + 2];
-		byte bpa = maskPixels[(w * y + x) * 4 + 3];
+		byte selectedR = maskPixels[(w * y + x) * 4 + 0];
+		byte selectedG = maskPixels[(w * y + x) * 4 + 1];
+		byte selectedB = maskPixels[(w * y + x) * 4 + 2];
+		byte selectedA = maskPixels[(w * y + x) * 4 + 3];
 
 		// Only fully transparent mask pixels start a fill, so taps on outline strokes do nothing.
-		if (bpa != 0) return null;
+		if (selectedA != 0) return null;
 		// paintColor channels are floats from 0 to 1 while the mask bytes run 0 to 255, so this
 		// match can only succeed on black or zero channels.
-		if (paintColor.r == bpr &&
-			paintColor.g == bpg &&
-			paintColor.b == bpb &&
-			paintColor.a == bpa)
+		if (paintColor.r == selectedR &&
+			paintColor.g == selectedG &&
+			paintColor.b == selectedB &&
+			paintColor.a == selectedA)
 		{
 			return null;
 		}
 
 		// One byte per pixel, 255 where filled; this becomes the Alpha8 shape of the fill.
-		pixels2 = new byte[w * h];
+		fillPixels = new byte[w * h];
 
 		// Use a queue based non-recursive flood fill
 		//	Initialize the queue
-		Queue<int> m_queue = new Queue<int>();
-		Queue<int> m_queue_y = new Queue<int>();
-		m_queue.Enqueue(x);
-		m_queue_y.Enqueue(y);
+		Queue<int> queueX = new Queue<int>();
+		Queue<int> queueY = new Queue<int>();
+		queueX.Enqueue(x);
+		queueY.Enqueue(y);
 
 		int xPix, yPix;
-		int pixelChecked1 = 0;
-		int pixelChecked2 = 0;
+		int index = 0;
+		int pixelsIndex = 0;
 
 		// Visit flags share the RGBA stride of maskPixels, so only every fourth byte is used.
 		lockMaskPixels = new byte[w * h * 4];
 		// The start pixel is filled and marked like the others, so an isolated one still fills.
-		DrawPoint2(w * y + x);
+		DrawPoint(w * y + x);
 		lockMaskPixels[(w * y + x) * 4] = 1;
 		listX.Add(x);
 		listY.Add(y);
@@ -204,27 +204,27 @@ public class _drawManager : MonoBehaviour
 		int maxY = int.MinValue;
 
 		//	Start processing
-		while (m_queue.Count > 0)
+		while (queueX.Count > 0)
 		{
-			xPix = m_queue.Dequeue();
-			yPix = m_queue_y.Dequeue();
+			xPix = queueX.Dequeue();
+			yPix = queueY.Dequeue();
 
 			//	Check before
 			if (yPix - 1 > -1)
 			{
-				pixelChecked1 = (w * (yPix - 1) + xPix) * 4;
-				pixelChecked2 = (w * (yPix - 1) + xPix);
-				if (lockMaskPixels[pixelChecked1] == (byte)0 &&
-				CompareThreshold(maskPixels[pixelChecked1 + 0], bpr) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 1], bpg) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 2], bpb) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 3], bpa))
+				index = (w * (yPix - 1) + xPix) * 4;
+				pixelsIndex = (w * (yPix - 1) + xPix);
+				if (lockMaskPixels[index] == 0 &&
+				CompareThreshold(maskPixels[index + 0], selectedR) &&
+				CompareThreshold(maskPixels[index + 1], selectedG) &&
+				CompareThreshold(maskPixels[index + 2], selectedB) &&
+				CompareThreshold(maskPixels[index + 3], selectedA))
 				{
-					m_queue.Enqueue(xPix);
-					m_queue_y.Enqueue(yPix - 1);
+					queueX.Enqueue(xPix);
+					queueY.Enqueue(yPix - 1);
 
-					DrawPoint2(pixelChecked2);
-					lockMaskPixels[pixelChecked1] = (byte)1;
+					DrawPoint(pixelsIndex);
+					lockMaskPixels[index] = 1;
 
 					listX.Add(xPix);
 					listY.Add(yPix - 1);
@@ -234,19 +234,19 @@ public class _drawManager : MonoBehaviour
 			//	Check right
 			if (xPix + 1 < w)
 			{
-				pixelChecked1 = (w * yPix + (xPix + 1)) * 4;
-				pixelChecked2 = (w * yPix + (xPix + 1));
-				if (lockMaskPixels[pixelChecked1] == (byte)0 &&
-				CompareThreshold(maskPixels[pixelChecked1 + 0], bpr) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 1], bpg) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 2], bpb) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 3], bpa))
+				index = (w * yPix + (xPix + 1)) * 4;
+				pixelsIndex = (w * yPix + (xPix + 1));
+				if (lockMaskPixels[index] == 0 &&
+				CompareThreshold(maskPixels[index + 0], selectedR) &&
+				CompareThreshold(maskPixels[index + 1], selectedG) &&
+				CompareThreshold(maskPixels[index + 2], selectedB) &&
+				CompareThreshold(maskPixels[index + 3], selectedA))
 				{
-					m_queue.Enqueue(xPix + 1);
-					m_queue_y.Enqueue(yPix);
+					queueX.Enqueue(xPix + 1);
+					queueY.Enqueue(yPix);
 
-					DrawPoint2(pixelChecked2);
-					lockMaskPixels[pixelChecked1] = (byte)1;
+					DrawPoint(pixelsIndex);
+					lockMaskPixels[index] = 1;
 
 					listX.Add(xPix + 1);
 					listY.Add(yPix);
@@ -256,19 +256,19 @@ public class _drawManager : MonoBehaviour
 			//	Check left
 			if (xPix - 1 > -1)
 			{
-				pixelChecked1 = (w * yPix + (xPix - 1)) * 4;
-				pixelChecked2 = (w * yPix + (xPix - 1));
-				if (lockMaskPixels[pixelChecked1] == (byte)0 &&
-				CompareThreshold(maskPixels[pixelChecked1 + 0], bpr) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 1], bpg) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 2], bpb) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 3], bpa))
+				index = (w * yPix + (xPix - 1)) * 4;
+				pixelsIndex = (w * yPix + (xPix - 1));
+				if (lockMaskPixels[index] == 0 &&
+				CompareThreshold(maskPixels[index + 0], selectedR) &&
+				CompareThreshold(maskPixels[index + 1], selectedG) &&
+				CompareThreshold(maskPixels[index + 2], selectedB) &&
+				CompareThreshold(maskPixels[index + 3], selectedA))
 				{
-					m_queue.Enqueue(xPix - 1);
-					m_queue_y.Enqueue(yPix);
+					queueX.Enqueue(xPix - 1);
+					queueY.Enqueue(yPix);
 
-					DrawPoint2(pixelChecked2);
-					lockMaskPixels[pixelChecked1] = (byte)1;
+					DrawPoint(pixelsIndex);
+					lockMaskPixels[index] = 1;
 
 					listX.Add(xPix - 1);
 					listY.Add(yPix);
@@ -278,19 +278,19 @@ public class _drawManager : MonoBehaviour
 			//	Check beneath
 			if (yPix + 1 < h)
 			{
-				pixelChecked1 = (w * (yPix + 1) + xPix) * 4;
-				pixelChecked2 = (w * (yPix + 1) + xPix);
-				if (lockMaskPixels[pixelChecked1] == (byte)0 &&
-				CompareThreshold(maskPixels[pixelChecked1 + 0], bpr) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 1], bpg) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 2], bpb) &&
-				CompareThreshold(maskPixels[pixelChecked1 + 3], bpa))
+				index = (w * (yPix + 1) + xPix) * 4;
+				pixelsIndex = (w * (yPix + 1) + xPix);
+				if (lockMaskPixels[index] == 0 &&
+				CompareThreshold(maskPixels[index + 0], selectedR) &&
+				CompareThreshold(maskPixels[index + 1], selectedG) &&
+				CompareThreshold(maskPixels[index + 2], selectedB) &&
+				CompareThreshold(maskPixels[index + 3], selectedA))
 				{
-					m_queue.Enqueue(xPix);
-					m_queue_y.Enqueue(yPix + 1);
+					queueX.Enqueue(xPix);
+					queueY.Enqueue(yPix + 1);
 
-					DrawPoint2(pixelChecked2);
-					lockMaskPixels[pixelChecked1] = (byte)1;
+					DrawPoint(pixelsIndex);
+					lockMaskPixels[index] = 1;
 
 					listX.Add(xPix);
 					listY.Add(yPix + 1);
@@ -315,18 +315,18 @@ public class _drawManager : MonoBehaviour
 		Texture2D tex = new Texture2D(newWidth, newHeight, TextureFormat.Alpha8, false);
 
 		// Wraps the whole filled mask so GetPixels can crop the bounding box out of it.
-		Texture2D newTexture = new Texture2D(w, h, TextureFormat.Alpha8, false);
-		newTexture.wrapMode = TextureWrapMode.Clamp;
-		newTexture.LoadRawTextureData(pixels2);
+		Texture2D fullSizeTex = new Texture2D(w, h, TextureFormat.Alpha8, false);
+		fullSizeTex.wrapMode = TextureWrapMode.Clamp;
+		fullSizeTex.LoadRawTextureData(fillPixels);
 
 		tex.wrapMode = TextureWrapMode.Clamp;
-		tex.SetPixels(newTexture.GetPixels(minX, minY, newWidth, newHeight));
-		Destroy(newTexture);
+		tex.SetPixels(fullSizeTex.GetPixels(minX, minY, newWidth, newHeight));
+		Destroy(fullSizeTex);
 		tex.Apply(false);
 
 		Sprite clonedSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
 
-		GameObject clonedImage = (GameObject)Instantiate(imageToClone, baseArea.transform, false);
+		GameObject clonedImage = Instantiate(imageToClone, baseArea.transform, false);
 		clonedImage.SetActive(true);
 		clonedImage.GetComponent<Image>().sprite = clonedSprite;
 		clonedImage.GetComponent<Image>().color = paintColor;
@@ -359,9 +359,9 @@ public class _drawManager : MonoBehaviour
 		return (a - b <= paintThreshold);
 	}
 
-	public void DrawPoint2(int pixel2)
+	public void DrawPoint(int pixelIndex)
 	{
-		pixels2[pixel2] = (byte)255;
+		fillPixels[pixelIndex] = 255;
 	}
 
 	private void SetMaskImage(Texture2D newTexture)
@@ -389,9 +389,6 @@ public class _drawManager : MonoBehaviour
 		// Must be sized from baseImageWidth and baseImageHeight, so those are set before
 		// SetMaskImage is called.
 		maskPixels = new byte[w * h * 4];
-		int invBound = 5;
-		int squaredCount = invBound * invBound;
-		int lBound = Mathf.FloorToInt(invBound / 2);
 
 		int index = 0;
 		Color color;
@@ -568,8 +565,8 @@ public class _drawManager : MonoBehaviour
 
 		Vector2 pointerPosition = finger.ScreenPosition;
 
-		Vector2 pointerPosition2;
-		if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(baseArea, pointerPosition, null, out pointerPosition2))
+		Vector2 localPos;
+		if (!RectTransformUtility.ScreenPointToLocalPointInRectangle(baseArea, pointerPosition, null, out localPos))
 		{
 			canDraw = false;
 			return;
@@ -578,7 +575,7 @@ public class _drawManager : MonoBehaviour
 		if (gameMode == Mode.FILL)
 		{
 
-			Vector2 finalPosition = new Vector2(pointerPosition2.x * baseImageWidth / baseArea.rect.width, pointerPosition2.y * baseImageHeight / baseArea.rect.height);
+			Vector2 finalPosition = new Vector2(localPos.x * baseImageWidth / baseArea.rect.width, localPos.y * baseImageHeight / baseArea.rect.height);
 
 			GameObject floodFillObj = FloodFillMaskOnlyWithThreshold((int)finalPosition.x, (int)finalPosition.y);
 			if (floodFillObj != null) undoList.Add(floodFillObj);
@@ -619,17 +616,17 @@ public class _drawManager : MonoBehaviour
 
 		if (currentLineRef == null) return;  // if no line running.
 
-		Vector2 linePoint1 = finger.ScreenPosition;
+		Vector2 linePoint = finger.ScreenPosition;
 
 		// Squared threshold is compared with sqrMagnitude so no square root is needed; with
 		// minPixelMove 3, moves of 3 pixels or less are skipped.
 		float distanceLimit = currentLineData.minPixelMove * currentLineData.minPixelMove;
 
-		if ((linePoint1 - previousPosition).sqrMagnitude > distanceLimit)
+		if ((linePoint - previousPosition).sqrMagnitude > distanceLimit)
 		{
-			currentLineRef.points2.Add(linePoint1);
+			currentLineRef.points2.Add(linePoint);
 			currentLineRef.Draw();
-			previousPosition = linePoint1;
+			previousPosition = linePoint;
 		}
 	}
 
@@ -648,7 +645,7 @@ public class _drawManager : MonoBehaviour
 		{
 			// Offset so tiny that both points lie at the same spot while still giving Vectrosity a
 			// segment to draw.
-			Vector2 distance = new Vector2(0.0001f, 0.00001f);
+			Vector2 dotOffset = new Vector2(0.0001f, 0.00001f);
 
 			switch (gameMode)
 			{
@@ -657,7 +654,7 @@ public class _drawManager : MonoBehaviour
 					Destroy(undoList[undoList.Count - 1]);
 					undoList.RemoveAt(undoList.Count - 1);
 					currentLineRef = null;
-					Texture2D _tempTexture = _currentStampTexture;
+					Texture2D _savedStampTexture = _currentStampTexture;
 					// The dot preset is LineDataList[2], so that list needs at least three
 					// entries; the stamp texture is swapped and restored because createLine reads
 					// it for Points lines.
@@ -681,9 +678,9 @@ public class _drawManager : MonoBehaviour
 					currentLineRef.rectTransform.anchorMax = new Vector2(1f, 1f);
 
 					currentLineRef.points2.Add(finger.ScreenPosition);
-					currentLineRef.points2.Add(finger.ScreenPosition + distance);
+					currentLineRef.points2.Add(finger.ScreenPosition + dotOffset);
 					currentLineRef.Draw();
-					_currentStampTexture = _tempTexture;
+					_currentStampTexture = _savedStampTexture;
 					break;
 
 				case Mode.CUSTOMBRUSH:
@@ -698,7 +695,7 @@ public class _drawManager : MonoBehaviour
 					currentLineRef.rectTransform.anchorMax = new Vector2(1f, 1f);
 
 					currentLineRef.points2.Add(finger.ScreenPosition);
-					currentLineRef.points2.Add(finger.ScreenPosition + distance);
+					currentLineRef.points2.Add(finger.ScreenPosition + dotOffset);
 					currentLineRef.Draw();
 					break;
 			}
@@ -732,7 +729,7 @@ public class _drawManager : MonoBehaviour
 			maskTex = Resources.Load<Texture2D>(maskName);
 			if (maskTex != null)
 			{
-				maskArea.GetComponentInParent<RawImage>().texture = (Texture2D)maskTex;
+				maskArea.GetComponentInParent<RawImage>().texture = maskTex;
 				// Size must be set before SetMaskImage so ReadMaskImage allocates the right
 				// buffer.
 				baseImageWidth = maskTex.width;
@@ -754,7 +751,7 @@ public class _drawManager : MonoBehaviour
 				maskTex = Resources.Load<Texture2D>(maskName);
 				if (maskTex != null)
 				{
-					maskArea.GetComponentInParent<RawImage>().texture = (Texture2D)maskTex;
+					maskArea.GetComponentInParent<RawImage>().texture = maskTex;
 					baseImageWidth = maskTex.width;
 					baseImageHeight = maskTex.height;
 					SetMaskImage(maskTex);
@@ -768,8 +765,8 @@ public class _drawManager : MonoBehaviour
 			string drawingName = PlayerPrefs.GetString("drawingName");
 			// Gallery drawings are saved images placed under the outline; a new picture starts
 			// with no base texture.
-			Texture2D mTexture = ES2.LoadImage((Application.persistentDataPath + "/Gallery/") + drawingName);
-			baseArea.GetComponentInParent<RawImage>().texture = mTexture;
+			Texture2D drawing = ES2.LoadImage((Application.persistentDataPath + "/Gallery/") + drawingName);
+			baseArea.GetComponentInParent<RawImage>().texture = drawing;
 		}
 
 		if (LineDataList.Count > 0)
