@@ -114,8 +114,7 @@ public class DragAndDropCell : MonoBehaviour, IDropHandler, IPointerEnterHandler
             DragAndDropItem item = DragAndDropItem.draggedItem;
             DragAndDropCell cell = DragAndDropItem.sourceCell;
 
-            DropDescriptor desc;
-            desc = new DropDescriptor();
+            DropDescriptor desc = new DropDescriptor();
             // Dropping back onto the source cell does nothing.
             if (item != null && cell != this)
             {

@@ -927,24 +927,24 @@ public class MainGameManager : MonoBehaviour {
                 // The 4 is the length of the "AOI_" prefix. The number is the text between that
                 // prefix and "__". For example, "AOI_12__x.png" gives 12. The listing is in name
                 // order, not number order, so the new file gets one more than the highest number.
-                int _tmp1 = 4;
+                int _prefixLength = 4;
                 int _highest = 0;
                 foreach (string _file in _files)
                 {
-                    int _tmp2 = _file.IndexOf("__");
-                    int _tmp3 = _tmp2 - _tmp1;
+                    int _separatorIndex = _file.IndexOf("__");
+                    int _numberLength = _separatorIndex - _prefixLength;
                     // A name without "__" after the prefix has no number text.
-                    string _tmpString = _tmp3 > 0 ? _file.Substring(_tmp1, _tmp3) : string.Empty;
-                    if (int.TryParse(_tmpString, out _imageNumber))
+                    string _numberText = _numberLength > 0 ? _file.Substring(_prefixLength, _numberLength) : string.Empty;
+                    if (int.TryParse(_numberText, out _imageNumber))
                         _highest = Math.Max(_highest, _imageNumber + 1);
                     else
                         _highest = Math.Max(_highest, UnityEngine.Random.Range(500, 100000));
                 }
                 _imageNumber = _highest;
             }
-            string _format = GameObject.Find("maskArea").GetComponent<RawImage>().texture.name;
+            string _maskName = GameObject.Find("maskArea").GetComponent<RawImage>().texture.name;
             // The mask texture's name is embedded after "__" in the file name.
-            _saveFileName = "AOI_" + _imageNumber.ToString() + "__" + _format + ".png";
+            _saveFileName = "AOI_" + _imageNumber.ToString() + "__" + _maskName + ".png";
         }
         // Both copies share one file name, one in Gallery and one in Share.
         _shareFileName = _saveFileName;

@@ -24,10 +24,9 @@ public class baseAreaClickManager : MonoBehaviour, IPointerDownHandler, IPointer
     /// </summary>
     float initialDownTime = 0;
     /// <summary>
-    /// In seconds despite the name, as it is compared with Time.time: a release within 0.5 s counts
-    /// as a tap.
+    /// Compared with Time.time: a release within 0.5 s counts as a tap.
     /// </summary>
-    float TapDetectTimeInMs = 0.50f;
+    float TapDetectTimeInSeconds = 0.50f;
     /// <summary>
     /// Drags shorter than this many pixels per event are dropped.
     /// </summary>
@@ -53,7 +52,7 @@ public class baseAreaClickManager : MonoBehaviour, IPointerDownHandler, IPointer
     public void OnPointerUp(PointerEventData data)
     {
         // A tap also fires OnFingerUp afterwards, so up listeners see taps too.
-        if (Time.time - initialDownTime <= TapDetectTimeInMs)
+        if (Time.time - initialDownTime <= TapDetectTimeInSeconds)
         {
             if (OnFingerTap != null)
                 OnFingerTap(Input.mousePosition);

@@ -17,8 +17,8 @@ public class fillGameObjectHelper : MonoBehaviour, IPointerDownHandler
 		localClick.y += rect.pivot.y * rect.rect.height;
 		// Maps rect-local units to texture pixels, e.g. a 500-wide rect over a 1000-pixel texture
 		// doubles x.
-		localClick.x *= (float)texture.width / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x;
-		localClick.y *= (float)texture.height / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y;
+		localClick.x *= texture.width / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).x;
+		localClick.y *= texture.height / rect.GetSize(CoordinateSystem.IgnoreAnchorsAndPivot).y;
 
 		Debug.Log(eventData.position.ToString());
 		Debug.Log(localClick.ToString());

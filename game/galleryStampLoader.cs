@@ -16,8 +16,7 @@ public class galleryStampLoader : MonoBehaviour
         Debug.Log(path);
         if (ES2.Exists(path))
         {
-            stampSaveHelper stampSave = new stampSaveHelper();
-            stampSave = ES2.Load<stampSaveHelper>(path);
+            stampSaveHelper stampSave = ES2.Load<stampSaveHelper>(path);
             for (int i = 0; i < stampSave.stampSaveList.Count; ++i)
             {
                 // Saved values are in a 1000 x 1200 space; a 500 x 600 rect halves each position

@@ -35,7 +35,7 @@ public class saveLoadRectTr : MonoBehaviour
 
     void Start()
     {
-        var aspectRatio = (float)Screen.width / (float)Screen.height;
+        var aspectRatio = (float)Screen.width / Screen.height;
         // Only ratios strictly between 0.55 and 0.58 get a per-scene tag.
         if (aspectRatio > 0.55f && aspectRatio < 0.58)
             sceneSaveTag = SceneManager.GetActiveScene().name + "_9a16";
@@ -70,13 +70,13 @@ public class saveLoadRectTr : MonoBehaviour
         RectTransform[] rectTr = canvas.GetComponentsInChildren<RectTransform>(true);
         for (int i=0; i<rectTr.Length; ++i)
         {
-            rectTrData temp;
-            temp.anchorsPosition = rectTr[i].GetAnchorsPosition(AnchorsCoordinateSystem.Default);
-            temp.anchorsSize = rectTr[i].GetAnchorsSize(AnchorsCoordinateSystem.Default);
-            temp.position = rectTr[i].GetPosition(CoordinateSystem.IgnoreAnchorsAndPivot);
-            temp.scale = rectTr[i].localScale;
-            temp.size = rectTr[i].GetSize(CoordinateSystem.IgnoreAnchorsAndPivot);
-            saveDataContainer.listrectTrData.Add(temp);
+            rectTrData entry;
+            entry.anchorsPosition = rectTr[i].GetAnchorsPosition(AnchorsCoordinateSystem.Default);
+            entry.anchorsSize = rectTr[i].GetAnchorsSize(AnchorsCoordinateSystem.Default);
+            entry.position = rectTr[i].GetPosition(CoordinateSystem.IgnoreAnchorsAndPivot);
+            entry.scale = rectTr[i].localScale;
+            entry.size = rectTr[i].GetSize(CoordinateSystem.IgnoreAnchorsAndPivot);
+            saveDataContainer.listrectTrData.Add(entry);
         }
         ES2.Save<rectTrHelper>(saveDataContainer, "sceneData.scn?tag=" + sceneSaveTag);
     }

@@ -22,10 +22,7 @@ public class sceneDecideHelper : MonoBehaviour
 
     void Start()
     {
-        // maskMode and editorSceneName are read but not used below.
-        string maskMode = PlayerPrefs.GetString("MaskMode", "HighRes");
         string mainSceneName = PlayerPrefs.GetString("MainSceneName", "MainScene_9x16_HighRes");
-        string editorSceneName = PlayerPrefs.GetString("EditorSceneName", "EditorScene_9x16_HighRes");
 
         // Inspector texts are copied to PlayerPrefs for other scenes to read.
         PlayerPrefs.SetString("shareCaptionText", shareCaptionText);
@@ -36,7 +33,7 @@ public class sceneDecideHelper : MonoBehaviour
         ScreenHeight = Screen.height;
 
         // Width over height, so portrait screens give values below 1.
-        ScreenRatio = (float)ScreenWidth / (float)ScreenHeight;
+        ScreenRatio = (float)ScreenWidth / ScreenHeight;
 
         // Ranges touch but do not overlap, so at most one branch runs.
         if (ScreenRatio >= 0.5615f && ScreenRatio < 0.575f) //9.0 / 16.0
