@@ -25,7 +25,7 @@ public class EditorTests
     static Vector2 Point(int px, int py) => new Vector2(45 + px * 10, 305 + py * 10);
 
     [Fact]
-    public void J5_NewPictureLoadsTheMaskInFillModeWithStampsDisabled()
+    public void NewPictureLoadsTheMaskInFillModeWithStampsDisabled()
     {
         using var play = Editor();
         Assert.Equal("test", Play.Find<RawImage>("maskArea").texture.name);
@@ -35,7 +35,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J7_TapFillsTheRegionInThePaintColourAndATapOnALineAddsNothing()
+    public void TapFillsTheRegionInThePaintColourAndATapOnALineAddsNothing()
     {
         using var play = Editor().Do("tap " + Play.At(25, 60), "tap " + Play.At(50, 60));
         var fill = Fills().Single();
@@ -46,7 +46,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J8_J9_PaletteSetsThePaintColourAndATapOnAFillRecoloursItToTheFront()
+    public void PaletteSetsThePaintColourAndATapOnAFillRecoloursItToTheFront()
     {
         using var play = Editor().Do("tap " + Play.At(25, 60), "tap " + Play.At(60, 60), "click colorToggle(Clone) 3");
         Assert.Equal(Game._colorList[3], Draw.PaintColor);
@@ -58,7 +58,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J14_UndoReversesTheRecolourThenRemovesTheFillsAndTheModifiedFlagFollows()
+    public void UndoReversesTheRecolourThenRemovesTheFillsAndTheModifiedFlagFollows()
     {
         using var play = Editor().Do("tap " + Play.At(25, 60), "tap " + Play.At(60, 60), "click colorToggle(Clone) 1", "tap " + Play.At(25, 60));
         var a = Fills().Last();
@@ -73,7 +73,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J15_DeleteAllNoKeepsEverythingYesRemovesFillsStrokesStampsBaseAndUndo()
+    public void DeleteAllNoKeepsEverythingYesRemovesFillsStrokesStampsBaseAndUndo()
     {
         using var play = Editor().Do("tap " + Play.At(25, 60), "click _Brush_Button", "click _Brush_Button", "drag " + Play.At(60, 20) + " " + Play.At(60, 90),
             "click _Stamp_Button", "click stampSubToggle01", "tap " + Play.At(80, 60));
@@ -91,7 +91,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J20_TutorialShowsByTheFlagBlocksDrawingAndItsToggleStoresTheChoice()
+    public void TutorialShowsByTheFlagBlocksDrawingAndItsToggleStoresTheChoice()
     {
         using var play = new Play().Do("new test", "tap " + Play.At(25, 60));
         Assert.True(Play.Find("TutorialWindow").activeSelf);
@@ -105,7 +105,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J21_EscapeClosesTheTutorialAndOpenDialogs()
+    public void EscapeClosesTheTutorialAndOpenDialogs()
     {
         using var play = new Play().Do("new test", "key Escape");
         Assert.False(Play.Find("TutorialWindow").activeSelf);
@@ -120,7 +120,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J10_BrushDialogSizeStrokeAndDot()
+    public void BrushDialogSizeStrokeAndDot()
     {
         using var play = Editor().Do("click _Brush_Button", "drag " + Play.At(10, 10) + " " + Play.At(40, 100));
         Assert.True(Play.Find("_BrushOptionsDialog").activeSelf);
@@ -138,7 +138,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J11_EraserDrawsWhiteAtTheEraserWidth()
+    public void EraserDrawsWhiteAtTheEraserWidth()
     {
         using var play = Editor().Do("click _Eraser_Button", "click eraserWidthToggle2", "click _Eraser_Button",
             "drag " + Play.At(10, 10) + " " + Play.At(40, 100), "tap " + Play.At(30, 30));
@@ -146,7 +146,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J12_J13_StampsArePickedSizedPlacedDeletedAndMovedWithUndo()
+    public void StampsArePickedSizedPlacedDeletedAndMovedWithUndo()
     {
         using var play = Editor().Do("click _Stamp_Button", "click stampSubToggle03");
         var toggles = Play.Find("stampList").GetComponentsInChildren<StampToggleHelper>();
@@ -176,7 +176,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J13_J14_OneUndoPutsAMovedStampBackAndTheNextRemovesTheLastStampPlaced()
+    public void OneUndoPutsAMovedStampBackAndTheNextRemovesTheLastStampPlaced()
     {
         using var play = Editor().Do("click _Stamp_Button", "click stampSubToggle03",
             "tap " + Play.At(20, 30), "tap " + Play.At(40, 60), "tap " + Play.At(60, 90), "drag " + Play.At(40, 60) + " " + Play.At(80, 20));
@@ -189,7 +189,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void J16_PinchZoomsWithinLimitsAndAFillModeDragPans()
+    public void PinchZoomsWithinLimitsAndAFillModeDragPans()
     {
         using var play = Editor().Do("pinch 540 900 2");
         var zoom = Play.Find<RectTransform>("ZoomDragHelper");
@@ -205,7 +205,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void Issue7_OnePixelRegionFillsItsColumnAndAStrokeEndingOffThePictureEnds()
+    public void OnePixelRegionFillsItsColumnAndAStrokeEndingOffThePictureEnds()
     {
         using var play = Editor().Do("tap " + Play.At(71, 60));
         var fill = Fills().Single();
@@ -218,7 +218,7 @@ public class EditorTests
     }
 
     [Fact]
-    public void Issue7_TheFillSpriteOfARoundRegionHoldsEveryFilledPixelAndAnIsolatedPixelFillsInBothEditors()
+    public void TheFillSpriteOfARoundRegionHoldsEveryFilledPixelAndAnIsolatedPixelFillsInBothEditors()
     {
         using var play = new Play();
         var mask = new Texture2D(100, 120);

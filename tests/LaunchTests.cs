@@ -8,7 +8,7 @@ public class LaunchTests
     [InlineData(1080, 1920, "9x16")]
     [InlineData(1200, 1600, "3x4")]
     [InlineData(1000, 1600, "10x16")]
-    public void J1_LaunchStoresShareTextsPicksScenesByAspectAndLoadsMain(int width, int height, string aspect)
+    public void LaunchStoresShareTextsPicksScenesByAspectAndLoadsMain(int width, int height, string aspect)
     {
         using var play = new Play("Launch", width, height);
         Assert.Equal("MainScene_" + aspect + "_HighRes", SceneManager.GetActiveScene().name);

@@ -18,7 +18,7 @@ public class LegacyEditorTests
     static VectorLine LastLine() => Drawn().Last().GetComponent<VectorObject2D>().vectorLine;
 
     [Fact]
-    public void J22_FillBrushEraserStampBrushSwatchAndToolToggle()
+    public void FillBrushEraserStampBrushSwatchAndToolToggle()
     {
         using var play = new Play();
         play.Do(New, "tap " + Play.At(25, 60));
@@ -48,7 +48,7 @@ public class LegacyEditorTests
     }
 
     [Fact]
-    public void J23_DialogsDeleteAllShareUndoEscapeZoomAndPan()
+    public void DialogsDeleteAllShareUndoEscapeZoomAndPan()
     {
         using var play = new Play();
         play.Do(New, "click BrushToggle");
@@ -95,7 +95,7 @@ public class LegacyEditorTests
     }
 
     [Fact]
-    public void J22_J23_ATapFillsAfterDeleteAllNoYesEscapeAndShareClose()
+    public void ATapFillsAfterDeleteAllNoYesEscapeAndShareClose()
     {
         using var play = new Play();
         play.Do(New, "click DeleteAllButton", "click No", "tap " + Play.At(25, 60));
@@ -109,7 +109,7 @@ public class LegacyEditorTests
     }
 
     [Fact]
-    public void J23_AnUndoAfterATapOnTheLineArtUndoesTheLastFill()
+    public void AnUndoAfterATapOnTheLineArtUndoesTheLastFill()
     {
         using var play = new Play();
         play.Do(New, "tap " + Play.At(25, 60), "tap " + Play.At(50, 60), "click UndoButton");

@@ -33,7 +33,7 @@ public class MainSceneTests
         "click _Stamp_Button", "click stampButton(Clone) 2", "click stampSubToggle03", "tap " + Play.At(30, 80));
 
     [Fact]
-    public void J2_GalleryShowsEachPictureWithItsStampsScaledToTheThumbnail()
+    public void GalleryShowsEachPictureWithItsStampsScaledToTheThumbnail()
     {
         var saved = Stamp(2, 100, 240, 0);
         saved.localScale = new Vector3(0.5f, 0.5f, 1);
@@ -51,7 +51,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J3_SavedLayoutIsAppliedAtTheNextStartOfTheScene()
+    public void SavedLayoutIsAppliedAtTheNextStartOfTheScene()
     {
         using var play = new Play();
         var title = Play.Find<RectTransform>("Title");
@@ -78,7 +78,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J4_DeviceAndScreenAreLoggedAtStart()
+    public void DeviceAndScreenAreLoggedAtStart()
     {
         using var play = new Play();
         Assert.Contains(play.Log, l => l.StartsWith("Device model: "));
@@ -86,7 +86,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J6_OpenLoadsTheSavedPictureItsMaskAndItsStamps()
+    public void OpenLoadsTheSavedPictureItsMaskAndItsStamps()
     {
         using var play = new Play(prepareData: data => Saved(data, "AOI_1__test.png", Stamp(1, 200, 300, 100)));
         play.Do("open AOI_1__test.png");
@@ -100,7 +100,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J17_SaveWritesGalleryShareAndStampsUnderTheNextNumber()
+    public void SaveWritesGalleryShareAndStampsUnderTheNextNumber()
     {
         using var play = Drawn(data => Saved(data, "AOI_4__test.png"));
         play.Do("click _SaveButton");
@@ -116,7 +116,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J17_AfterAOI_9AndAOI_10ANewPictureIsSavedAsAOI_11AndBothStayUntouched()
+    public void AfterAOI_9AndAOI_10ANewPictureIsSavedAsAOI_11AndBothStayUntouched()
     {
         var old = new[] { "AOI_9__test.png", "AOI_9__test.png.stm", "AOI_10__test.png", "AOI_10__test.png.stm" };
         using var play = Drawn(data => { Saved(data, old[0], Stamp(0, 10, 20, 50)); Saved(data, old[2], Stamp(1, 30, 40, 60)); });
@@ -128,7 +128,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J17_AGalleryFileWithoutTheSeparatorStillLetsANewPictureSave()
+    public void AGalleryFileWithoutTheSeparatorStillLetsANewPictureSave()
     {
         using var play = Drawn(data => Saved(data, "cover.png"));
         play.Do("click _SaveButton");
@@ -136,7 +136,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J18_HomeSavesAChangedPictureUnderItsOwnNameThenShowsIt()
+    public void HomeSavesAChangedPictureUnderItsOwnNameThenShowsIt()
     {
         using var play = new Play(prepareData: data => Saved(data, "AOI_1__test.png", Stamp(1, 200, 300, 100)));
         play.Do("open AOI_1__test.png", "click tutorialClose", "click _Stamp_Button", "click stampSubToggle03",
@@ -149,7 +149,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J18_HomeAfterASaveGoesStraightToTheMainScene()
+    public void HomeAfterASaveGoesStraightToTheMainScene()
     {
         using var play = Drawn();
         play.Do("click _SaveButton");
@@ -161,7 +161,7 @@ public class MainSceneTests
     }
 
     [Fact]
-    public void J19_ShareButtonHandsTheHalfSizePictureToTheShareIntent()
+    public void ShareButtonHandsTheHalfSizePictureToTheShareIntent()
     {
         using var play = Drawn();
         play.Do("click _shareButton");

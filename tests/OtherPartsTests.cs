@@ -5,7 +5,7 @@ using Xunit;
 public class OtherPartsTests
 {
     [Fact]
-    public void J24_PointerEventsOnThePictureAreaBecomeTapDownUpDragAndMultiDragEvents()
+    public void PointerEventsOnThePictureAreaBecomeTapDownUpDragAndMultiDragEvents()
     {
         using var play = new Play().Do("new test", "click tutorialClose");
         var events = new List<string>();
@@ -54,7 +54,7 @@ public class OtherPartsTests
     }
 
     [Fact]
-    public void J25_APointerDownOnAFillLogsTheFillTexturePixelUnderIt()
+    public void APointerDownOnAFillLogsTheFillTexturePixelUnderIt()
     {
         using var play = new Play().Do("new test", "click tutorialClose", "tap " + Play.At(25, 60));
         play.Log.Clear();
@@ -64,7 +64,7 @@ public class OtherPartsTests
     }
 
     [Fact]
-    public void J26_DismissedPopupTellsListenersClosedThenIsGoneAtTheEndOfTheFrame()
+    public void DismissedPopupTellsListenersClosedThenIsGoneAtTheEndOfTheFrame()
     {
         using var play = new Play();
         var popup = new GameObject("popup").AddComponent<BaseAndroidPopup>();
